@@ -81,7 +81,7 @@ public class UIController : KBehavior {
 			return;
 
 		//crisis
-		if (CrisesObjs.Count > 0 && VinnyController.Get.CurrState == VinnyController.State.CCRoom)
+		if (CrisesObjs.Count > 0 && VinnyController.Get.UsingComputer)
 		{
 			_crisisTime += Time.deltaTime;
 			_idleTime = 0;
@@ -98,7 +98,7 @@ public class UIController : KBehavior {
 		}
 
 		//idle
-		if (VinnyController.Get.CurrState == VinnyController.State.CCRoom && CrisesObjs.Count == 0)
+		if (VinnyController.Get.UsingComputer && CrisesObjs.Count == 0)
 		{
 			_idleTime += Time.deltaTime;
 			_crisisTime = 0;

@@ -61,7 +61,7 @@ public static class Commands
 
     public static void Wait(float seconds)
     {
-        for (int i = 0; i < Math.Round(seconds * 60) && !Application.quitting; i++)
+        for (int i = 0; i < Math.Round(seconds * 60); i++)
             Engine.Frame();
     }
 
@@ -114,7 +114,7 @@ public static class Commands
         if (root != null)
             return;
         foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying))
-            Console.WriteLine("  audio " + a.name + (a.clip != null ? " " + a.clip.name : string.Empty));
+            Console.WriteLine("  audio " + a.name);
         if (AudioManager.Get != null && AudioManager.Get.Mixer.current != null)
             Console.WriteLine("  mixer " + AudioManager.Get.Mixer.current.name);
     }

@@ -44,6 +44,14 @@ public class HouseController : KBehavior
 
     void Update()
     {
+        if (TopGameManager.Get.DebugMode && Input.GetKeyDown(KeyCode.R))
+        {
+            StartRandomCrisis();
+        }
+        if (TopGameManager.Get.DebugMode && Input.GetKeyDown(KeyCode.S))
+        {
+            StartSpecificCrisis();
+        }
     }
 
     void StartSpecificCrisis()

@@ -284,8 +284,10 @@ public class TopGameManager : KBehavior
     void ChangeGameSpeed(float vinnySpeed, float crisisFixTime, float vinnyfixTimestep)
     {
         VinnyController.Get.Speed = vinnySpeed;
-        // Only the first Crisis found is changed, so the others keep their own fix time.
-        FindObjectOfType<Crisis>()._timeToFinish = crisisFixTime;
+        foreach (var crisis in FindObjectsOfType<Crisis>())
+        {
+            crisis._timeToFinish = crisisFixTime;
+        }
         VinnyController.Get.FixingObj.GetComponent<SpriteAnimator>().TimeStep = vinnyfixTimestep;
     }
 

@@ -361,6 +361,7 @@ public class VinnyController : KBehavior {
                 _desiredRoom = room;
 
                 if (room.HouseLevel == _houseLevel) {
+                    _currStairs = null;
                     EvalDestination(room.TravelPoint);
                 }
                 else {

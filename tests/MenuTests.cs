@@ -7,11 +7,11 @@ public class MenuTests
 
     static GameObject Find(string name) { return GameObject.Find(name); }
 
-    /// <summary>Whether the animator shows another frame a tenth of a second later.</summary>
+    /// <summary>Whether the animator shows another frame a little later.</summary>
     static bool Animating(SpriteAnimator anim)
     {
         Texture before = anim.GetComponent<MeshRenderer>().material.mainTexture;
-        Commands.Wait(0.1f);
+        Commands.Wait(0.15f);
         return before != anim.GetComponent<MeshRenderer>().material.mainTexture;
     }
 

@@ -136,7 +136,7 @@ public static class Commands
         if (image != null && image.enabled)
             return "image " + (image.sprite != null ? image.sprite.name : "none") + (image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("0.00") : string.Empty);
         var text = c as Text;
-        if (text != null && text.enabled)
+        if (text != null && text.enabled && text.text.Length > 0)
             return "text \"" + text.text + "\"";
         return null;
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -347,6 +346,18 @@ public class HouseTests : IDisposable
         Assert.True(Vinny.transform.position.y > y);
         Assert.True(Until(() => Vinny.FixingObj.activeSelf, 10));
         At(RoomNamed("Bathroom").TravelPoint);
+    }
+
+    [Fact]
+    public void ASameFloorClickOnTheWayToTheStairsGoesStraightThere()
+    {
+        Load(true);
+        StartCrisis("Bedroom");
+        StartCrisis("Garage");
+        Run("click Bedroom", "wait 0.2", "click Garage");
+        Assert.True(Until(() => !Busy("Garage"), 10));
+        At(RoomNamed("Garage").TravelPoint);
+        Assert.False(House.Railings.activeSelf);
     }
 
     [Theory]

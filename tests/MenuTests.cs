@@ -48,7 +48,6 @@ public class MenuTests
         Assert.True(intro.InTimeline && intro.TimelineAudio.isPlaying);
         Commands.Wait(3);
         Assert.True(intro.InPod && intro.TalkingHeadsBG.activeSelf);
-        Commands.Wait(intro.BradDelay);
         Assert.True(intro.PodcastAudio.isPlaying && Animating(intro.BradAnim));
         Assert.False(Animating(intro.VinnyAnim));
         Commands.Wait(10);

@@ -394,7 +394,7 @@ namespace UnityEngine
         public static float time { get { return (float)Engine.now; } }
     }
 
-    public enum KeyCode { None, Return, Space, R, S }
+    public enum KeyCode { Return, Space, R, S }
 
     /// <summary>Set by the player for one frame (keys, clicks) or until changed (axes).</summary>
     public static class Input

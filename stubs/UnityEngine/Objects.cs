@@ -247,7 +247,6 @@ namespace UnityEngine
             rotation = r;
         }
 
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
         internal List<Transform> Children { get { return children; } }

@@ -277,7 +277,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
     }
 
     public static class Physics
@@ -309,7 +308,7 @@ namespace UnityEngine
                 if (tMin <= tMax && tMin <= best)
                 {
                     best = tMin;
-                    hit = new RaycastHit { collider = c, point = ray.origin + ray.direction * tMin };
+                    hit = new RaycastHit { collider = c };
                 }
             }
             return hit.collider != null;

@@ -130,7 +130,7 @@ public class ComputerGameTests : IDisposable
         Assert.NotEqual(camera, Game.gameCamera.position);
         Assert.Contains(pool.Cast<Transform>(), b => b.gameObject.activeSelf && b.GetComponent<Rigidbody2D>().velocity.y < -15);
         Commands.Run("wait 1.5");
-        Assert.True(pool.childCount > 1);
+        Assert.True(pool.Cast<Transform>().Count() > 1);
     }
 
     [Fact]

@@ -7,8 +7,9 @@ using UnityEngine.UI;
 /// <summary>The engine player's part: builds the scenes and runs frames from typed commands.</summary>
 public static class Program
 {
-    public static void Main()
+    public static void Main(string[] args)
     {
+        Scenes.HouseDebug = args.Contains("debug");
         Scenes.Start("Menu");
         string line;
         while (!Application.quitting && (line = Console.ReadLine()) != null && line.Trim() != "quit")

@@ -63,8 +63,6 @@ namespace UnityEngine
             transform.gameObject = this;
             components.Add(transform);
             Engine.Register(this);
-            foreach (Type t in types.Where(t => !typeof(Transform).IsAssignableFrom(t)))
-                AddComponent(t);
         }
 
         public bool activeSelf { get { return activeFlag; } }

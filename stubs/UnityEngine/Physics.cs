@@ -260,7 +260,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled = true;
     }
 
     public class BoxCollider : Collider
@@ -286,7 +285,7 @@ namespace UnityEngine
         {
             hit = new RaycastHit();
             float best = maxDistance;
-            foreach (BoxCollider c in Engine.ActiveComponents().OfType<BoxCollider>().Where(c => c.enabled))
+            foreach (BoxCollider c in Engine.ActiveComponents().OfType<BoxCollider>())
             {
                 Vector3 center = c.transform.position, half = Vector3.Scale(c.size, c.transform.lossyScale) / 2;
                 float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, d = { ray.direction.x, ray.direction.y, ray.direction.z };

@@ -6,7 +6,7 @@ public static partial class Scenes
     {
         Transform canvas = UI("Canvas", null).transform;
         var intro = Obj("Intro", null).AddComponent<IntroController>();
-        intro.VideoFeatureCover = Art("VideoFeatureCover", null);
+        intro.VideoFeatureCover = Art("VideoFeatureCover", null, 0, 0, false);
         intro.VideoFeatureAnim = Anim("VideoFeature", intro.VideoFeatureCover.transform);
         intro.VideoFeatureAudio = Sound("VideoFeatureAudio", null);
         intro.VideoFeatureTime = 4;

@@ -28,7 +28,9 @@ public static class Commands
         switch (words[0])
         {
             case "wait":
-                Wait(float.Parse(rest, CultureInfo.InvariantCulture));
+                float seconds;
+                if (Number(rest, out seconds))
+                    Wait(seconds);
                 break;
             case "click":
                 Click(words, rest);
@@ -44,7 +46,9 @@ public static class Commands
                 Engine.Frame();
                 break;
             case "axis":
-                Input.SetAxis(string.Join(" ", words.Skip(1).Take(words.Length - 2)), float.Parse(words.Last(), CultureInfo.InvariantCulture));
+                float value;
+                if (Number(words.Length > 2 ? words.Last() : string.Empty, out value))
+                    Input.SetAxis(string.Join(" ", words.Skip(1).Take(words.Length - 2)), value);
                 break;
             case "button":
             case "hover":
@@ -58,6 +62,14 @@ public static class Commands
                 Console.WriteLine("unknown command " + words[0]);
                 break;
         }
+    }
+
+    static bool Number(string word, out float value)
+    {
+        if (float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+            return true;
+        Console.WriteLine("not a number: " + word);
+        return false;
     }
 
     public static void Wait(float seconds)
@@ -139,6 +151,12 @@ public static class Commands
         var text = c as Text;
         if (text != null && text.enabled && text.text.Length > 0)
             return "text \"" + text.text + "\"";
+        var anim = c as Animator;
+        if (anim != null && (anim.currentState ?? anim.triggers.LastOrDefault()) != null)
+            return "animation " + (anim.currentState ?? anim.triggers.Last());
+        var source = c as AudioSource;
+        if (source != null && source.lastOneShot != null)
+            return "one-shot " + source.lastOneShot.name;
         return null;
     }
 }

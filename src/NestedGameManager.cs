@@ -217,6 +217,7 @@ public class NestedGameManager : Singleton<NestedGameManager>
     public void OnStartGame()
     {
         startScreen.SetActive(false);
+        HidePauseScreen();
         currentRoom = startRoom;
         currentRoom.EnteredRoom();
         gameCamera.position = new Vector3(currentRoom.transform.position.x, currentRoom.transform.position.y, gameCamera.position.z);

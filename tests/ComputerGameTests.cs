@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -96,18 +97,29 @@ public class ComputerGameTests : IDisposable
     {
         Scenes.Start("GameScene");
         Commands.Run("wait 0.2");
-        Assert.True(Game.startScreen.activeSelf);
+        Assert.True(Game.startScreen.activeInHierarchy);
         Commands.Run("axis Horizontal 1");
         Commands.Run("wait 0.3");
         Assert.Equal(Room("Start Room").x - 2, Player.position.x, 2);
+        Commands.Run("axis Horizontal 0");
+        Assert.True(Until(() => Game.PauseCanvas.activeInHierarchy, 20));
+        Commands.Run("click Kitchen");
+        Assert.True(Until(() => !HouseController.Get.CrisesHappening, 15));
+        Commands.Run("wait 1.5");
+        Commands.Run("click Computer");
+        Assert.True(Until(() => VinnyController.Get.UsingComputer, 15));
+        Assert.True(Game.startScreen.activeInHierarchy);
         Commands.Run("key Return");
-        Assert.False(Game.startScreen.activeSelf);
+        Assert.False(Game.startScreen.activeInHierarchy || Game.PauseCanvas.activeInHierarchy);
         Assert.Equal("start", Game.source.lastOneShot.name);
+        Commands.Run("axis Horizontal 1");
         Commands.Run("wait 0.3");
+        Commands.Run("axis Horizontal 0");
         Assert.True(Player.position.x > Room("Start Room").x - 1);
-        Assert.True(Until(() => Game.PauseCanvas.activeSelf, 15));
+        Assert.True(Until(() => Game.PauseCanvas.activeInHierarchy, 15));
         Assert.False(VinnyController.Get.UsingComputer);
         float x = Player.position.x;
+        Commands.Run("axis Horizontal 1");
         Commands.Run("wait 0.5");
         Assert.Equal(x, Player.position.x, 3);
     }
@@ -128,7 +140,7 @@ public class ComputerGameTests : IDisposable
         Commands.Run("wait 0.05");
         Assert.Equal("gunshot", Player.GetComponent<AudioSource>().lastOneShot.name);
         Assert.NotEqual(camera, Game.gameCamera.position);
-        Assert.Contains(pool.Cast<Transform>(), b => b.gameObject.activeSelf && b.GetComponent<Rigidbody2D>().velocity.y < -15);
+        Assert.Contains(pool.Cast<Transform>(), b => b.gameObject.activeInHierarchy && b.GetComponent<Rigidbody2D>().velocity.y < -15);
         Commands.Run("wait 1.5");
         Assert.True(pool.Cast<Transform>().Count() > 1);
     }
@@ -143,10 +155,10 @@ public class ComputerGameTests : IDisposable
         Assert.True(lost == 10 || lost == 20);
         Assert.Equal(lost == 20, GameObject.Find("Crit") != null);
         Assert.Equal(PatrolEnemy.EnemyStates.Chase, Guard.state);
-        Transform hit = NestedBulletPool.Instance.transform.Cast<Transform>().First(b => b.gameObject.activeSelf && !b.GetComponent<SpriteRenderer>().enabled);
+        Transform hit = NestedBulletPool.Instance.transform.Cast<Transform>().First(b => b.gameObject.activeInHierarchy && !b.GetComponent<SpriteRenderer>().enabled);
         Assert.Equal("impact", hit.GetComponent<AudioSource>().lastOneShot.name);
         Commands.Run("wait 0.35");
-        Assert.False(hit.gameObject.activeSelf);
+        Assert.False(hit.gameObject.activeInHierarchy);
     }
 
     [Fact]
@@ -184,10 +196,10 @@ public class ComputerGameTests : IDisposable
         Assert.True(AudioManager.Get.CCAlert.isPlaying);
         Assert.Equal(3, Get<int>(Game.currentRoom, "numberOfObjectives"));
         Assert.False(Game.currentRoom.left.GetComponent<BoxCollider2D>().isTrigger);
-        bool shown = Game.alert.activeSelf;
+        bool shown = Game.alert.activeInHierarchy;
         Commands.Run("wait 0.32");
-        Assert.NotEqual(shown, Game.alert.activeSelf);
-        Assert.Equal(shown, Game.currentRoom.wallLights.activeSelf);
+        Assert.NotEqual(shown, Game.alert.activeInHierarchy);
+        Assert.Equal(shown, Game.currentRoom.wallLights.activeInHierarchy);
     }
 
     [Fact]
@@ -210,7 +222,7 @@ public class ComputerGameTests : IDisposable
         WalkTo("Guard Room", -7.4f, 0, 3);
         Assert.Equal("Guard Room", Game.currentRoom.name);
         Health guard = Guard.GetComponent<Health>();
-        Assert.True(ShootAt(() => guard.transform, () => !guard.gameObject.activeSelf, 10));
+        Assert.True(ShootAt(() => guard.transform, () => !guard.gameObject.activeInHierarchy, 10));
         Assert.True(Until(() => Game.currentRoom.left.GetComponent<BoxCollider2D>().isTrigger, 10));
         Assert.False(Get<bool>(Game, "alertState"));
         Assert.True(Get<bool>(Game.currentRoom, "clearedRoom"));
@@ -239,19 +251,30 @@ public class ComputerGameTests : IDisposable
     [Fact]
     public void N9_DeathScreenStopsTheRoomAndReturnRevives()
     {
-        Alert();
+        ToGuardRoom();
+        EnemyWave wave = Game.currentRoom.GetComponentInChildren<EnemyWave>();
+        wave.waveSize = 10;
+        WalkTo("Guard Room", 3, 0);
+        Assert.True(Until(() => Get<bool>(Game, "alertState"), 3));
         WalkTo("Guard Room", -6.5f, 2);
-        Assert.True(Until(() => Game.deathScreen.activeSelf, 3));
+        Assert.True(Until(() => Game.deathScreen.activeInHierarchy, 3));
+        Assert.False(Get<bool>(wave, "spawning"));
         Assert.Equal((Vector2)Get<Vector2>(Game.currentRoom, "playerEntrance"), (Vector2)Player.position);
         Assert.Equal(100, PlayerHealth.currentHealth);
         Assert.True(Get<bool>(Guard, "paused"));
-        Assert.False(Get<bool>(Game.currentRoom.GetComponentInChildren<EnemyWave>(), "spawning"));
+        var spawned = Get<System.Collections.Generic.List<ChaserEnemy>>(Game.currentRoom, "Chasers");
+        int count = spawned.Count;
+        Commands.Run("wait 1");
+        Assert.Equal(count, spawned.Count);
         Commands.Run("key Return");
-        Assert.False(Game.deathScreen.activeSelf);
+        Assert.False(Game.deathScreen.activeInHierarchy);
         Assert.False(Get<bool>(Game, "alertState"));
         Assert.Equal(0, Get<int>(Game.currentRoom, "numberOfObjectives"));
         Assert.Equal(Room("Guard Room").y + 3, Guard.transform.position.y, 2);
+        Assert.True(GameObject.Find("Sentry").transform.position.y > Room("Start Room").y - 3);
         Assert.False(Game.currentRoom.left.GetComponent<BoxCollider2D>().isTrigger);
+        Commands.Run("wait 1");
+        Assert.Empty(spawned);
         Commands.Run("axis Horizontal -1");
         Assert.True(Until(() => Game.currentRoom.name == "Start Room", 2));
     }
@@ -269,7 +292,7 @@ public class ComputerGameTests : IDisposable
         Assert.Equal("scream", trapdoor.GetComponent<AudioSource>().lastOneShot.name);
         Commands.Run("wait 0.5");
         Assert.True(Player.localScale.x < .7f && Player.eulerAngles.z > 0);
-        Assert.True(Until(() => Game.deathScreen.activeSelf, 1));
+        Assert.True(Until(() => Game.deathScreen.activeInHierarchy, 1));
         Commands.Run("wait 0.1");
         Assert.Equal("Trapdoor", trapdoor.GetComponent<SpriteRenderer>().sprite.name);
         Commands.Run("key Return");
@@ -277,7 +300,7 @@ public class ComputerGameTests : IDisposable
         PatrolEnemy guard = Guard;
         Assert.True(ShootAt(() => guard.transform, () => guard.state == PatrolEnemy.EnemyStates.Chase, 3));
         Assert.True(Until(() => (Vector2)guard.transform.position == (Vector2)trapdoor.position, 6));
-        Assert.True(Until(() => !guard.gameObject.activeSelf, 1.1f));
+        Assert.True(Until(() => !guard.gameObject.activeInHierarchy, 1.1f));
     }
 
     static NestedDialogue Talk()
@@ -285,7 +308,7 @@ public class ComputerGameTests : IDisposable
         ToBossRoom();
         Commands.Run("axis Vertical 1");
         NestedDialogue dialogue = NestedDialogue.Instance;
-        Until(() => dialogue.DialoguePanel.activeSelf, 2);
+        Until(() => dialogue.DialoguePanel.activeInHierarchy, 2);
         Commands.Run("axis Vertical 0");
         return dialogue;
     }
@@ -294,7 +317,7 @@ public class ComputerGameTests : IDisposable
     public void N11_DialoguePausesWakesTheBossAndEndsOnReturn()
     {
         NestedDialogue dialogue = Talk();
-        Assert.True(dialogue.DialoguePanel.activeSelf);
+        Assert.True(dialogue.DialoguePanel.activeInHierarchy);
         Assert.True(GameObject.Find("Atticus") != null);
         Assert.Null(GameObject.Find("Server Rack"));
         Commands.Run("wait 0.02");
@@ -306,7 +329,7 @@ public class ComputerGameTests : IDisposable
         Commands.Run("key Return");
         Commands.Run("key Space");
         Commands.Run("key Return");
-        Assert.False(dialogue.DialoguePanel.activeSelf);
+        Assert.False(dialogue.DialoguePanel.activeInHierarchy);
         Commands.Run("wait 0.3");
         Assert.True(Player.position.y > y);
     }
@@ -323,7 +346,7 @@ public class ComputerGameTests : IDisposable
     public void N12_TheBossFightEndsWithCreditsAndTheMenu()
     {
         Atticus boss = Fight();
-        Assert.True(boss.BossBar.activeSelf);
+        Assert.True(boss.BossBar.activeInHierarchy);
         Assert.True(AudioManager.Get.Boss.isPlaying);
         Vector3 at = boss.transform.position;
         Commands.Run("wait 0.1");
@@ -354,7 +377,7 @@ public class ComputerGameTests : IDisposable
     {
         Atticus boss = Fight();
         Vector3 v = boss.Velocity;
-        Assert.True(Until(() => boss.Velocity != v, 5));
+        Assert.True(Until(() => (Vector2)boss.Velocity != (Vector2)v, 5));
         Assert.Equal(v.magnitude, boss.Velocity.magnitude, 3);
         Assert.True(boss.Velocity.x == -v.x || boss.Velocity.y == -v.y);
         Health h = boss.GetComponent<Health>();
@@ -381,13 +404,30 @@ public class ComputerGameTests : IDisposable
     }
 
     [Fact]
-    public void Revive_ResetsOnlyTheCurrentRoom()
+    public void ShutDoor_HoldsThePlayerUntilTheLastObjectiveThenTakesHimThrough()
     {
-        ToGuardRoom();
-        WalkTo("Guard Room", -3, 2);
-        Assert.True(Until(() => Game.deathScreen.activeSelf, 3));
-        Commands.Run("key Return");
-        Assert.Equal(Room("Guard Room").y + 3, Guard.transform.position.y, 2);
-        Assert.True(GameObject.Find("Sentry").transform.position.y > Room("Start Room").y - 3);
+        Alert();
+        NestedRoom guardRoom = Game.currentRoom;
+        WalkTo("Guard Room", -7.4f, 0, 3);
+        Commands.Run("axis Horizontal -1");
+        Commands.Run("wait 0.5");
+        Assert.Same(guardRoom, Game.currentRoom);
+        Assert.True(Player.position.x > guardRoom.left.transform.position.x);
+        Health guard = Guard.GetComponent<Health>();
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            Assert.True(ShootAt(() => guard.transform, () => !guard.gameObject.activeInHierarchy, 10));
+            Assert.True(Until(() => Game.currentRoom.name == "Start Room", 10));
+            Commands.Run("wait 1");
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Equal(Room("Start Room").x, Game.gameCamera.position.x, 2);
+        Assert.DoesNotContain("ERROR", output.ToString());
     }
 }

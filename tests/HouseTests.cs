@@ -104,21 +104,21 @@ public class HouseTests : IDisposable
         Assert.Equal("sky_fall", top.Skyfall.currentState);
         Assert.Equal(1f / top.GameLen, top.Skyfall.speed, 5);
         At(House.VinnyStartPoint);
-        Assert.True(Vinny.RunObj.activeSelf);
-        Assert.True(House.Foreground.activeSelf);
+        Assert.True(Vinny.RunObj.activeInHierarchy);
+        Assert.True(House.Foreground.activeInHierarchy);
         bool railings = false;
-        Assert.True(Until(() => (railings |= House.Railings.activeSelf) && Vinny.UsingComputer, 15));
+        Assert.True(Until(() => (railings |= House.Railings.activeInHierarchy) && Vinny.UsingComputer, 15));
         Assert.True(railings);
         At(House.Computer.TravelPoint);
-        Assert.True(Vinny.DeskVinny.activeSelf);
-        Assert.False(Vinny.RunObj.activeSelf || Vinny.IdleObj.activeSelf);
+        Assert.True(Vinny.DeskVinny.activeInHierarchy);
+        Assert.False(Vinny.RunObj.activeInHierarchy || Vinny.IdleObj.activeInHierarchy);
         Assert.False(top.WaitingForComputerEvent);
-        Assert.False(House.Foreground.activeSelf);
+        Assert.False(House.Foreground.activeInHierarchy);
         Assert.True(AudioManager.Get.CCBG.isPlaying);
         Assert.False(AudioManager.Get.TopBG.isPlaying);
         Assert.Equal("CC", AudioManager.Get.Mixer.current.name);
-        Assert.False(top.GameCover.activeSelf);
-        Assert.True(top.HouseCover.activeSelf);
+        Assert.False(top.GameCover.activeInHierarchy);
+        Assert.True(top.HouseCover.activeInHierarchy);
     }
 
     [Fact]
@@ -152,8 +152,8 @@ public class HouseTests : IDisposable
         Assert.True(Until(() => Busy("Kitchen"), 10));
         Crisis crisis = RoomNamed("Kitchen").CurrentCrisis;
         Assert.True(crisis.GetComponent<MeshRenderer>().enabled);
-        Assert.False(crisis.BackgroundObjectToHide.activeSelf);
-        Assert.True(UIController.Get.CrisisUI.activeSelf);
+        Assert.False(crisis.BackgroundObjectToHide.activeInHierarchy);
+        Assert.True(UIController.Get.CrisisUI.activeInHierarchy);
         Assert.Equal(crisis.Description, AlertText(0));
         Assert.Equal(-90, AlertY(0));
         Assert.True(AudioManager.Get.TopAlert.isPlaying);
@@ -162,8 +162,8 @@ public class HouseTests : IDisposable
         Run("wait 1.95");
         Assert.True(AudioManager.Get.TopAlertLoop.isPlaying);
         Assert.True(Until(() => !Vinny.UsingComputer, Vinny.ComputerKickTime));
-        Assert.True(NestedGameManager.Instance.PauseCanvas.activeSelf);
-        Assert.True(Until(() => Vinny.IdleObj.activeSelf, 15));
+        Assert.True(NestedGameManager.Instance.PauseCanvas.activeInHierarchy);
+        Assert.True(Until(() => Vinny.IdleObj.activeInHierarchy, 15));
         At(House.IdleRoom.TravelPoint);
     }
 
@@ -175,16 +175,16 @@ public class HouseTests : IDisposable
         Vector3 start = Vinny.transform.position;
         Run("click LivingRoom", "wait 0.5");
         Assert.Equal(start, Vinny.transform.position);
-        Assert.True(Vinny.IdleObj.activeSelf);
+        Assert.True(Vinny.IdleObj.activeInHierarchy);
         Run("click Kitchen", "wait 0.2");
-        Assert.True(Vinny.RunObj.activeSelf);
+        Assert.True(Vinny.RunObj.activeInHierarchy);
         Assert.True(Vinny.transform.localScale.x > 0);
-        Assert.True(Until(() => House.Railings.activeSelf, 2));
-        Assert.True(Until(() => !House.Railings.activeSelf, 3));
+        Assert.True(Until(() => House.Railings.activeInHierarchy, 2));
+        Assert.True(Until(() => !House.Railings.activeInHierarchy, 3));
         Run("wait 0.2");
         Assert.True(Vinny.transform.localScale.x < 0);
         Assert.Equal(3, Vinny.transform.position.y, 3);
-        Assert.True(Until(() => Vinny.FixingObj.activeSelf, 5));
+        Assert.True(Until(() => Vinny.FixingObj.activeInHierarchy, 5));
         At(House.Kitchen.TravelPoint);
     }
 
@@ -196,7 +196,7 @@ public class HouseTests : IDisposable
         StartCrisis("Kitchen");
         Crisis kitchen = RoomNamed("Kitchen").CurrentCrisis;
         Run("click Kitchen");
-        Assert.True(Until(() => Vinny.FixingObj.activeSelf, 10));
+        Assert.True(Until(() => Vinny.FixingObj.activeInHierarchy, 10));
         Assert.True(Vinny.transform.localScale.x > 0);
         GameObject alert = UIController.Get.CrisesObjs[0];
         Assert.Equal("alert_fix", alert.GetComponent<Animator>().currentState);
@@ -205,23 +205,23 @@ public class HouseTests : IDisposable
         Assert.True(audio.Vinny.isPlaying);
         Assert.True(Until(() => !Busy("Kitchen"), kitchen._timeToFinish + 0.1f));
         Assert.False(kitchen.GetComponent<MeshRenderer>().enabled);
-        Assert.True(kitchen.BackgroundObjectToHide.activeSelf);
-        Assert.True(Vinny.JoyObj.activeSelf);
-        Assert.False(UIController.Get.CrisisUI.activeSelf);
+        Assert.True(kitchen.BackgroundObjectToHide.activeInHierarchy);
+        Assert.True(Vinny.JoyObj.activeInHierarchy);
+        Assert.False(UIController.Get.CrisisUI.activeInHierarchy);
         Assert.Equal("Top", audio.Mixer.current.name);
         Wait(Vinny.JoyAnimLength);
-        Assert.True(Vinny.IdleObj.activeSelf);
+        Assert.True(Vinny.IdleObj.activeInHierarchy);
 
         StartCrisis("Pantry");
         var fridge = (FridgeCrisis)RoomNamed("Pantry").CurrentCrisis;
         Run("click Pantry");
-        Assert.True(Until(() => fridge.fixAnim.activeSelf, 10));
+        Assert.True(Until(() => fridge.fixAnim.activeInHierarchy, 10));
         Assert.False(fridge.GetComponent<SpriteAnimator>().enabled);
-        Assert.False(Vinny.FixingObj.activeSelf);
+        Assert.False(Vinny.FixingObj.activeInHierarchy);
         Assert.True(Until(() => !Busy("Pantry"), fridge._timeToFinish + 0.1f));
         Assert.True(fridge.GetComponent<SpriteAnimator>().enabled);
-        Assert.False(fridge.fixAnim.activeSelf);
-        Assert.True(Vinny.JoyObj.activeSelf);
+        Assert.False(fridge.fixAnim.activeInHierarchy);
+        Assert.True(Vinny.JoyObj.activeInHierarchy);
         Wait(Vinny.JoyAnimLength);
 
         StartCrisis("Garage");
@@ -229,18 +229,18 @@ public class HouseTests : IDisposable
         float x = car.transform.position.x, far = x;
         bool exit = false;
         Run("click Garage");
-        Assert.True(Until(() => car.enterAnim.activeSelf, 10));
+        Assert.True(Until(() => car.enterAnim.activeInHierarchy, 10));
         Until(() =>
         {
             far = Math.Max(far, car.transform.position.x);
-            exit |= car.exitAnim.activeSelf;
+            exit |= car.exitAnim.activeInHierarchy;
             return !Busy("Garage");
         }, 5);
         Assert.False(Busy("Garage"));
         Assert.True(exit);
         Assert.True(far > x + 1);
         Assert.Equal(x, car.transform.position.x, 1);
-        Assert.True(Vinny.JoyObj.activeSelf);
+        Assert.True(Vinny.JoyObj.activeInHierarchy);
     }
 
     [Fact]
@@ -250,15 +250,15 @@ public class HouseTests : IDisposable
         UIController ui = UIController.Get;
         Until(() => Vinny.UsingComputer, 15);
         Wait(ui.IdleTimeBeforeHint - 0.1f);
-        Assert.False(ui.IdleHint.activeSelf);
-        Assert.True(Until(() => ui.IdleHint.activeSelf, 0.2f));
-        Assert.True(Until(() => !ui.IdleHint.activeSelf, 5));
+        Assert.False(ui.IdleHint.activeInHierarchy);
+        Assert.True(Until(() => ui.IdleHint.activeInHierarchy, 0.2f));
+        Assert.True(Until(() => !ui.IdleHint.activeInHierarchy, 5));
         Assert.True(House.CrisesHappening);
-        Assert.False(ui.CrisisHint.activeSelf);
-        Assert.True(Until(() => ui.CrisisHint.activeSelf, ui.CrisisTimeBeforeHint + 0.1f));
+        Assert.False(ui.CrisisHint.activeInHierarchy);
+        Assert.True(Until(() => ui.CrisisHint.activeInHierarchy, ui.CrisisTimeBeforeHint + 0.1f));
         Assert.True(Until(() => !Vinny.UsingComputer, Vinny.ComputerKickTime));
         Run("wait 0.05");
-        Assert.False(ui.CrisisHint.activeSelf || ui.IdleHint.activeSelf);
+        Assert.False(ui.CrisisHint.activeInHierarchy || ui.IdleHint.activeInHierarchy);
     }
 
     [Fact]
@@ -277,11 +277,11 @@ public class HouseTests : IDisposable
             Assert.Equal("Apocalypse", AudioManager.Get.Mixer.current.name);
             Assert.True(Until(() => !Vinny.UsingComputer, 2));
             Run("click Outside");
-            Assert.True(Until(() => Vinny.BagObj.activeSelf, 20));
-            Assert.False(Vinny.BackgroundBag.activeSelf);
-            Assert.True(Until(() => Vinny.MaxObj.activeSelf, 20));
-            Assert.True(Until(() => Vinny.WifeObj.activeSelf, 20));
-            Assert.False(Vinny.BackgroundMom.activeSelf || Vinny.BackgroundBaby.activeSelf);
+            Assert.True(Until(() => Vinny.BagObj.activeInHierarchy, 20));
+            Assert.False(Vinny.BackgroundBag.activeInHierarchy);
+            Assert.True(Until(() => Vinny.MaxObj.activeInHierarchy, 20));
+            Assert.True(Until(() => Vinny.WifeObj.activeInHierarchy, 20));
+            Assert.False(Vinny.BackgroundMom.activeInHierarchy || Vinny.BackgroundBaby.activeInHierarchy);
             Assert.True(Until(() => top.Hill1.Going, 20));
             Assert.True(top.Hill2.Going);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<OffsetLooper>(), o => !o.Going);
@@ -306,7 +306,7 @@ public class HouseTests : IDisposable
     public void H8_DebugModeSkipsTheGameAndStartsCrisesByKey()
     {
         Load(true);
-        Assert.False(House.Foreground.activeSelf);
+        Assert.False(House.Foreground.activeInHierarchy);
         Vector3 start = Vinny.transform.position;
         Run("wait 10");
         Assert.Equal(start, Vinny.transform.position);
@@ -328,7 +328,7 @@ public class HouseTests : IDisposable
         StartCrisis("Garage");
         var path = new List<Vector3>();
         Run("click Bedroom");
-        Until(() => { path.Add(Vinny.transform.position); return Vinny.FixingObj.activeSelf; }, 20);
+        Until(() => { path.Add(Vinny.transform.position); return Vinny.FixingObj.activeInHierarchy; }, 20);
         At(House.Bedroom.TravelPoint);
         Transform low = House.Level01StairStart.transform, high = House.Level12StairStart.transform;
         foreach (Vector3 p in path.Where(p => p.y % 3 > 0.01f))
@@ -337,14 +337,14 @@ public class HouseTests : IDisposable
             Assert.Equal(Math.Abs(p.x - flight.position.x), p.y - flight.position.y, 2);
         }
         Assert.Contains(path, p => p.y == 3);
-        Until(() => Vinny.IdleObj.activeSelf, 5);
+        Until(() => Vinny.IdleObj.activeInHierarchy, 5);
         Run("click Garage");
         Assert.True(Until(() => Vinny.transform.position.y < 5, 10));
         Run("click Bathroom", "wait 0.1");
         float y = Vinny.transform.position.y;
         Run("wait 0.1");
         Assert.True(Vinny.transform.position.y > y);
-        Assert.True(Until(() => Vinny.FixingObj.activeSelf, 10));
+        Assert.True(Until(() => Vinny.FixingObj.activeInHierarchy, 10));
         At(RoomNamed("Bathroom").TravelPoint);
     }
 
@@ -357,7 +357,7 @@ public class HouseTests : IDisposable
         Run("click Bedroom", "wait 0.2", "click Garage");
         Assert.True(Until(() => !Busy("Garage"), 10));
         At(RoomNamed("Garage").TravelPoint);
-        Assert.False(House.Railings.activeSelf);
+        Assert.False(House.Railings.activeInHierarchy);
     }
 
     [Theory]
@@ -368,9 +368,9 @@ public class HouseTests : IDisposable
     {
         Load(true);
         Run("click Computer");
-        Until(() => Vinny.transform.position.y == level * 3 && !House.Railings.activeSelf && Vinny.transform.position.x > -2, 15);
+        Until(() => Vinny.transform.position.y == level * 3 && !House.Railings.activeInHierarchy && Vinny.transform.position.x > -2, 15);
         StartCrisis("Kitchen");
-        Until(() => Vinny.IdleObj.activeSelf || Vinny.FixingObj.activeSelf, 15);
+        Until(() => Vinny.IdleObj.activeInHierarchy || Vinny.FixingObj.activeInHierarchy, 15);
         At(RoomNamed(room).TravelPoint);
     }
 
@@ -381,10 +381,10 @@ public class HouseTests : IDisposable
         StartCrisis("Kitchen");
         Vector3 start = Vinny.transform.position;
         Run("click Computer", "wait 1");
-        Assert.True(UIController.Get.NoComputerHint.activeSelf);
+        Assert.True(UIController.Get.NoComputerHint.activeInHierarchy);
         Assert.Equal(start, Vinny.transform.position);
         Run("wait 2.05");
-        Assert.False(UIController.Get.NoComputerHint.activeSelf);
+        Assert.False(UIController.Get.NoComputerHint.activeInHierarchy);
     }
 
     [Fact]
@@ -415,9 +415,9 @@ public class HouseTests : IDisposable
         Run("wait 1", "click Kitchen", "wait 0.05");
         Assert.False(Vinny._waitingToKick);
         Assert.Equal(0, Vinny._currKickTime);
-        Assert.False(Vinny.UsingComputer || Vinny.DeskVinny.activeSelf);
-        Assert.True(NestedGameManager.Instance.PauseCanvas.activeSelf);
-        Assert.True(Until(() => Vinny.FixingObj.activeSelf, 15));
+        Assert.False(Vinny.UsingComputer || Vinny.DeskVinny.activeInHierarchy);
+        Assert.True(NestedGameManager.Instance.PauseCanvas.activeInHierarchy);
+        Assert.True(Until(() => Vinny.FixingObj.activeInHierarchy, 15));
         At(House.Kitchen.TravelPoint);
     }
 

@@ -35,24 +35,24 @@ public class MenuTests
     {
         Scenes.Start("Menu");
         IntroController intro = Intro;
-        Assert.True(intro.InVid && intro.VideoFeatureCover.activeSelf);
+        Assert.True(intro.InVid && intro.VideoFeatureCover.activeInHierarchy);
         Assert.Equal("video feature", intro.VideoFeatureAnim.currentState);
         Assert.False(intro.VideoFeatureAudio.isPlaying);
         Commands.Wait(intro.VideoFeatureAudioWait + 0.1f);
         Assert.True(intro.VideoFeatureAudio.isPlaying);
         Commands.Wait(intro.VideoFeatureTime);
         Assert.True(intro.InTimeline);
-        Assert.False(intro.VideoFeatureCover.activeSelf);
+        Assert.False(intro.VideoFeatureCover.activeInHierarchy);
         Commands.Wait(2.5f);
         Assert.Equal(0, intro.Timeline.anchoredPosition.y, 0.1);
         Assert.True(intro.InTimeline && intro.TimelineAudio.isPlaying);
         Commands.Wait(3);
-        Assert.True(intro.InPod && intro.TalkingHeadsBG.activeSelf);
+        Assert.True(intro.InPod && intro.TalkingHeadsBG.activeInHierarchy);
         Assert.True(intro.PodcastAudio.isPlaying && Animating(intro.BradAnim));
         Assert.False(Animating(intro.VinnyAnim));
         Commands.Wait(10);
         Assert.Contains("Play", intro.PodcastAnim.triggers);
-        Assert.True(intro.MenuAudio.isPlaying && intro.MenuObjs.activeSelf && intro.MenuVinny.activeSelf);
+        Assert.True(intro.MenuAudio.isPlaying && intro.MenuObjs.activeInHierarchy && intro.MenuVinny.activeInHierarchy);
         Assert.False(intro.InPod);
     }
 
@@ -62,17 +62,17 @@ public class MenuTests
         Scenes.Start("Menu");
         IntroController intro = Intro;
         Commands.Run("click 0 0");
-        Assert.True(intro.ClickToSkip.activeSelf);
+        Assert.True(intro.ClickToSkip.activeInHierarchy);
         Commands.Wait(intro.MouseUpLen + 0.1f);
-        Assert.False(intro.ClickToSkip.activeSelf);
+        Assert.False(intro.ClickToSkip.activeInHierarchy);
         Assert.True(intro.InVid);
         Skip();
-        Assert.False(intro.ClickToSkip.activeSelf);
+        Assert.False(intro.ClickToSkip.activeInHierarchy);
         Assert.True(intro.InTimeline && !intro.InVid);
         Skip();
-        Assert.True(intro.InPod && !intro.Timeline.gameObject.activeSelf);
+        Assert.True(intro.InPod && !intro.Timeline.gameObject.activeInHierarchy);
         Skip();
-        Assert.True(intro.MenuObjs.activeSelf && intro.MenuAudio.isPlaying);
+        Assert.True(intro.MenuObjs.activeInHierarchy && intro.MenuAudio.isPlaying);
         Assert.False(intro.InPod);
     }
 
@@ -84,12 +84,12 @@ public class MenuTests
         IntroController intro = Intro;
         Assert.Equal(0, PlayerPrefs.GetInt("fromGame"));
         Assert.Equal("fade_in_sprite", intro.Fade.currentState);
-        Assert.False(intro.MenuObjs.activeSelf);
+        Assert.False(intro.MenuObjs.activeInHierarchy || intro.VideoFeatureCover.activeInHierarchy);
         Commands.Wait(1.7f);
         Assert.True(intro.StingerAudio.isPlaying && Animating(intro.Ryan.Anim));
         Commands.Wait(3);
-        Assert.True(intro.MenuObjs.activeSelf && intro.MenuAudio.isPlaying);
-        Assert.False(intro.PodcastAnim.gameObject.activeSelf);
+        Assert.True(intro.MenuObjs.activeInHierarchy && intro.MenuAudio.isPlaying);
+        Assert.False(intro.PodcastAnim.gameObject.activeInHierarchy);
     }
 
     [Fact]
@@ -99,13 +99,13 @@ public class MenuTests
         MainMenuButton play = Find("Play").GetComponent<MainMenuButton>();
         MenuVinny vinny = Object.FindObjectOfType<MenuVinny>();
         Commands.Run("hover Play");
-        Assert.True(play.HoverObj.activeSelf && play.HoverSound.isPlaying);
+        Assert.True(play.HoverObj.activeInHierarchy && play.HoverSound.isPlaying);
         Commands.Run("unhover Play");
-        Assert.False(play.HoverObj.activeSelf);
+        Assert.False(play.HoverObj.activeInHierarchy);
         Commands.Run("button Credits");
-        Assert.True(vinny.Credits.activeSelf && !vinny.AllOther.activeSelf);
+        Assert.True(vinny.Credits.activeInHierarchy && !vinny.AllOther.activeInHierarchy);
         Commands.Run("button Back");
-        Assert.True(vinny.AllOther.activeSelf && !vinny.Credits.activeSelf);
+        Assert.True(vinny.AllOther.activeInHierarchy && !vinny.Credits.activeInHierarchy);
         float x = vinny.transform.position.x;
         Commands.Run("button Play");
         Assert.Equal(VinnyState.Joy, vinny.CurrState);
@@ -121,14 +121,14 @@ public class MenuTests
     }
 
     [Fact]
-    public void M4_ExitLocksButtonsRunsOffAndQuits()
+    public void Exit_LocksTheButtonsRunsOffAndQuits()
     {
         ToMenu();
         MenuVinny vinny = Object.FindObjectOfType<MenuVinny>();
         Commands.Run("button Exit");
         Assert.Equal(VinnyState.Run, vinny.CurrState);
         Commands.Run("button Credits");
-        Assert.False(vinny.Credits.activeSelf);
+        Assert.False(vinny.Credits.activeInHierarchy);
         Assert.False(Application.quitting);
         Commands.Wait(2.1f);
         Assert.True(Application.quitting);
@@ -140,7 +140,7 @@ public class MenuTests
         PlayerPrefs.SetInt("ngplusUnlocked", 1);
         ToMenu();
         IntroController intro = Intro;
-        Assert.True(intro.ngPlusButtons.activeSelf && !intro.normalButtons.activeSelf);
+        Assert.True(intro.ngPlusButtons.activeInHierarchy && !intro.normalButtons.activeInHierarchy);
         Commands.Run("button NG+");
         Assert.Equal(1, PlayerPrefs.GetInt("ngplus"));
         Commands.Wait(4);

@@ -65,8 +65,6 @@ namespace UnityEngine
             Engine.Register(this);
         }
 
-        public bool activeSelf { get { return activeFlag; } }
-
         public bool activeInHierarchy
         {
             get { return !destroyed && activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
@@ -133,8 +131,8 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+        public string tag { get { return gameObject.tag; } }
+        public override string name { get { return gameObject.name; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }

@@ -83,7 +83,8 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        static HashSet<Tuple<Collider2D, Collider2D>> touching = new HashSet<Tuple<Collider2D, Collider2D>>();
+        /// <summary>The pairs touching since the last step, each with whether it touches as a trigger.</summary>
+        static HashSet<Tuple<Collider2D, Collider2D, bool>> touching = new HashSet<Tuple<Collider2D, Collider2D, bool>>();
 
         internal static void Clear() { touching.Clear(); }
 
@@ -93,7 +94,7 @@ namespace UnityEngine
                 if (!b.isKinematic)
                     b.transform.position += (Vector3)(b.velocity * Time.deltaTime);
             List<Collider2D> colliders = Engine.ActiveComponents().OfType<Collider2D>().ToList();
-            var now = new HashSet<Tuple<Collider2D, Collider2D>>();
+            var now = new HashSet<Tuple<Collider2D, Collider2D, bool>>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
@@ -105,9 +106,9 @@ namespace UnityEngine
                     float depth;
                     if (!Overlap(a, b, out normal, out depth, out point))
                         continue;
-                    var pair = Tuple.Create(a, b);
-                    now.Add(pair);
                     bool trigger = a.isTrigger || b.isTrigger;
+                    var pair = Tuple.Create(a, b, trigger);
+                    now.Add(pair);
                     if (!trigger)
                         Separate(ba, bb, normal, depth);
                     if (touching.Contains(pair))
@@ -124,7 +125,7 @@ namespace UnityEngine
                     }
                 }
             foreach (var pair in touching.Where(p => !now.Contains(p)).ToList())
-                if ((pair.Item1.isTrigger || pair.Item2.isTrigger) && pair.Item1.live && pair.Item2.live)
+                if (pair.Item3 && pair.Item1.live && pair.Item2.live)
                 {
                     Tell(pair.Item1, "OnTriggerExit2D", pair.Item2);
                     Tell(pair.Item2, "OnTriggerExit2D", pair.Item1);

@@ -152,8 +152,9 @@ public static class Commands
         if (text != null && text.enabled && text.text.Length > 0)
             return "text \"" + text.text + "\"";
         var anim = c as Animator;
-        if (anim != null && (anim.currentState ?? anim.triggers.LastOrDefault()) != null)
-            return "animation " + (anim.currentState ?? anim.triggers.Last());
+        string state = anim == null ? null : anim.currentState ?? anim.triggers.LastOrDefault();
+        if (state != null)
+            return "animation " + state;
         var source = c as AudioSource;
         if (source != null && source.lastOneShot != null)
             return "one-shot " + source.lastOneShot.name;

@@ -71,8 +71,8 @@ public class ChaserEnemy : MonoBehaviour
     void GetMoveDir ()
     {
         // The timer only counts up in the else branch and is set to the limit at Start, so the
-        // first check aims at the player with a small random offset, and every later frame takes
-        // the wall-raycast branch.
+        // check of every frame aims at the player with a small random offset, and the wall-raycast
+        // branch never runs.
         if (checkDirTimer >= checkPlayerDirectionTime)
         {
             moveDir = (Vector2)(player.position - transform.position).normalized + 

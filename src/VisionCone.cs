@@ -16,6 +16,7 @@ public class VisionCone : MonoBehaviour {
     SpriteRenderer sp;
     public LayerMask raycastLayers;
     bool playerInCone;
+    Coroutine recheck;
 
 
     void Start() {
@@ -30,7 +31,7 @@ public class VisionCone : MonoBehaviour {
             RaycastHit2D hit = Physics2D.Raycast(enemy.transform.position + (Vector3)dir.normalized * 1.1f, dir.normalized, dir.magnitude, raycastLayers);
             if (hit.collider == null || hit.collider.tag != "Player") {
                 playerInCone = true;
-                StartCoroutine(RecheckForPlayer());
+                recheck = StartCoroutine(RecheckForPlayer());
                 return;
             }
 
@@ -77,8 +78,8 @@ public class VisionCone : MonoBehaviour {
         if (playerInCone) {
             if (col.tag == "Player") {
                 playerInCone = false;
-                // This also stops any ChasingFlash on this cone.
-                StopAllCoroutines();
+                // Only the recheck stops; a ChasingFlash on this cone keeps blinking.
+                StopCoroutine(recheck);
             }
         }
     }

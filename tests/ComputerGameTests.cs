@@ -390,7 +390,7 @@ public class ComputerGameTests : IDisposable
     }
 
     [Fact]
-    public void Cone_SightBlockedByAWallIsRecheckedUntilClear()
+    public void Cone_SightBlockedByAWallIsRecheckedUntilClearAndFlashesWhileChasingUnseen()
     {
         Play();
         WalkTo("Start Room", -3, 0);
@@ -398,6 +398,16 @@ public class ComputerGameTests : IDisposable
         WalkTo("Start Room", -6, 4.4f);
         WalkTo("Start Room", -6, 3.2f);
         Commands.Run("wait 0.5");
+        Assert.False(Get<bool>(Game, "alertState"));
+        VisionCone cone = GameObject.Find("Sentry").GetComponentInChildren<VisionCone>();
+        SpriteRenderer sprite = cone.GetComponent<SpriteRenderer>();
+        Axes(-1, 0, "Aim ");
+        Commands.Run("wait 0.05");
+        Axes(0, 0, "Aim ");
+        Axes(0, 1);
+        Assert.True(Until(() => !Get<bool>(cone, "playerInCone"), 1));
+        Axes(0, 0);
+        Assert.True(Until(() => sprite.enabled, .2f) && Until(() => !sprite.enabled, .2f));
         Assert.False(Get<bool>(Game, "alertState"));
         WalkTo("Start Room", -4.6f, 3.2f);
         Assert.True(Until(() => Get<bool>(Game, "alertState"), 0.5f));

@@ -314,9 +314,9 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
+        internal static void StopCoroutines(MonoBehaviour owner, Coroutine only = null)
         {
-            foreach (Coroutine c in coroutines.Where(c => c.owner == (object)owner).ToList())
+            foreach (Coroutine c in coroutines.Where(c => c.owner == (object)owner && (only == null || c == only)).ToList())
             {
                 c.done = true;
                 coroutines.Remove(c);

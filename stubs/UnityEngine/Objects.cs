@@ -172,6 +172,8 @@ namespace UnityEngine
 
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
+        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, routine); }
+
         public static void print(object message) { Debug.Log(message); }
     }
 

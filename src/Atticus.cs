@@ -50,6 +50,11 @@ public class Atticus : MonoBehaviour
         // The inspector value of Speed becomes the base that the health tiers and Reset work from.
         StartSpeed = Speed;
     }
+
+    void OnDestroy()
+    {
+        NestedDialogue.DialogEnd -= Begin;
+    }
     /// <summary>
     /// The fight only starts if the dialogue ends in the boss room. The bar and boss music are
     /// shown on every dialogue end.

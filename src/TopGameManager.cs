@@ -137,6 +137,11 @@ public class TopGameManager : KBehavior
             HouseController.Get.Foreground.SetActive(false);
         }
 	}
+
+    void OnDestroy()
+    {
+        VinnyController.OnComputer -= GotToComptuer;
+    }
 	
 	// Update is called once per frame
 	void Update () 

@@ -345,6 +345,7 @@ public class ComputerGameTests : IDisposable
     [Fact]
     public void N12_TheBossFightEndsWithCreditsAndTheMenu()
     {
+        Talk();
         Atticus boss = Fight();
         Assert.True(boss.BossBar.activeInHierarchy);
         Assert.True(AudioManager.Get.Boss.isPlaying);

@@ -224,7 +224,11 @@ namespace UnityEngine
         {
             go.destroyed = true;
             foreach (Component c in go.components)
+            {
+                if (c is MonoBehaviour && ((MonoBehaviour)c).awoken)
+                    Send((MonoBehaviour)c, "OnDestroy");
                 c.destroyed = true;
+            }
             foreach (Transform child in go.transform.Children)
                 MarkDestroyed(child.gameObject);
         }

@@ -72,7 +72,9 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (destroyed || value == activeFlag)
+            if (destroyed)
+                throw new InvalidOperationException("The object of type GameObject has been destroyed but you are still trying to access it.");
+            if (value == activeFlag)
                 return;
             bool was = activeInHierarchy;
             activeFlag = value;

@@ -190,9 +190,10 @@ public class VinnyController : KBehavior {
         if (_travelling) {
             Move();
 
-            // Arrival checks only x, within 0.09 of the target, because y changes only on stairs,
-            // where x and y advance together. Snapping to _desiredPos then removes the overshoot.
-            if (transform.position.x > _desiredPos.x - .09f && transform.position.x < _desiredPos.x + .09f) {
+            // Arrival checks only x, within 0.09 of the target or past it in the travel direction,
+            // because y changes only on stairs, where x and y advance together. Snapping to
+            // _desiredPos then removes the overshoot.
+            if ((transform.position.x - _desiredPos.x) * Mathf.Sign(_travelVector.x) > -.09f) {
                 transform.position = _desiredPos;
                 ArriveAtDesiredPos();
             }

@@ -186,6 +186,12 @@ public class HouseTests : IDisposable
         Assert.Equal(3, Vinny.transform.position.y, 3);
         Assert.True(Until(() => Vinny.FixingObj.activeInHierarchy, 5));
         At(House.Kitchen.TravelPoint);
+        StartCrisis("Bathroom");
+        Vinny.Speed = 30;
+        Until(() => Vinny.IdleObj.activeInHierarchy, 5);
+        Run("click Bathroom");
+        Assert.True(Until(() => Vinny.FixingObj.activeInHierarchy, 2));
+        At(RoomNamed("Bathroom").TravelPoint);
     }
 
     [Fact]

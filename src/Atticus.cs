@@ -172,7 +172,7 @@ public class Atticus : MonoBehaviour
             yield return null;
         }
         yield return new WaitForSeconds(2f);
-        StartCoroutine(AudioManager.Get.FadeOut());
+        StartCoroutine(AudioManager.Get.FadeOut(AudioManager.Get.CCBG));
         yield return new WaitForSeconds(1f);
         TopGameManager.Get.FadeToBlack.Play("fade_to_black");
         // This tells the menu scene to play the stinger instead of the full intro.

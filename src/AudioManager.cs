@@ -168,15 +168,15 @@ public class AudioManager : KBehavior
     }
 
     /// <summary>
-    /// A linear five-second fade of the Apocalypse source only. At t = 2.5 the volume is 0.5.
+    /// A linear five-second fade of the given track. At t = 2.5 the volume is 0.5.
     /// </summary>
-    public IEnumerator FadeOut()
+    public IEnumerator FadeOut(AudioSource track)
     {
         var t = 0f;
         while (t < 5f)
         {
             t += Time.deltaTime;
-            Apocalypse.volume = 1 - (t/5f);
+            track.volume = 1 - (t/5f);
             yield return null;
         }
     }

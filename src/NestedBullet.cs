@@ -50,6 +50,7 @@ public class NestedBullet : MonoBehaviour
         sp.enabled = true;
         col.enabled = true;
         despawnTimer = 0;
+        paused = false;
         NestedGameManager.OnPause += OnPause;
         NestedGameManager.OnResume += OnResume;
         // A bullet pulled from the pool mid-DisableSelf is switched straight off.

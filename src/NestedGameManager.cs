@@ -110,11 +110,12 @@ public class NestedGameManager : Singleton<NestedGameManager>
         actuallyPaused = false;
 
         // Resuming is refused while either overlay is up, so only OnRevive or OnStartGame can lift
-        // those pauses.
+        // those pauses; only the pause screen closes.
         if (deathScreen.activeInHierarchy || startScreen.activeInHierarchy)
         {
             Debug.Log("Death Screen or Start Screen Active");
             Debug.Log(Time.time);
+            HidePauseScreen();
             return;
         }
 
@@ -191,6 +192,7 @@ public class NestedGameManager : Singleton<NestedGameManager>
     public void OnShowStartScreen()
     {
         startScreen.SetActive(true);
+        actuallyPaused = false;
         HidePauseScreen();
 
         if (deathScreen.activeInHierarchy)

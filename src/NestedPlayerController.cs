@@ -84,9 +84,9 @@ public class NestedPlayerController : MonoBehaviour
     void Move()
     {
         // Adds a fixed acceleration and subtracts a fixed friction along the current heading, then
-        // caps the speed. With no input the speed drops by 1 per physics step, and can jitter
-        // around zero instead of stopping.
-        rig.velocity += (moveDir * acceleration - rig.velocity.normalized * friction);
+        // caps the speed. With no input the speed drops by 1 per physics step until it stops; the
+        // friction never takes away more than the speed left.
+        rig.velocity += (moveDir * acceleration - rig.velocity.normalized * Mathf.Min(friction, rig.velocity.magnitude));
 
         if (rig.velocity.magnitude > maxSpeed)
         {

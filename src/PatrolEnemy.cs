@@ -155,7 +155,7 @@ public class PatrolEnemy : MonoBehaviour
             FoundPlayer();
         }
 
-        if (col.collider.tag == "Player" && state == EnemyStates.Chase) // damage player
+        else if (col.collider.tag == "Player" && state == EnemyStates.Chase) // damage player
         {
             col.collider.GetComponent<Health>().DoDamage(hitDamage);
         }
@@ -166,7 +166,12 @@ public class PatrolEnemy : MonoBehaviour
         if (PatrolWaypoints.Count > 0)
         {
             patrolTarget = PatrolWaypoints[0];
+            waypointIndex = 0;
             state = EnemyStates.Turn;
+        }
+        else
+        {
+            state = EnemyStates.Idle;
         }
 
         transform.position = startPos;

@@ -323,7 +323,7 @@ public class TopGameManager : KBehavior
 
         yield return new WaitForSeconds(2f);
 
-        StartCoroutine(AudioManager.Get.FadeOut());
+        StartCoroutine(AudioManager.Get.FadeOut(AudioManager.Get.Apocalypse));
 
         yield return new WaitForSeconds(1f);
         FadeToBlack.Play("fade_to_black");

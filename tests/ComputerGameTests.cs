@@ -67,10 +67,12 @@ public class ComputerGameTests : IDisposable
         return ok;
     }
 
-    static void Play()
+    static void Play(Action edit = null)
     {
         PlayerPrefs.SetInt("ngplus", 1);
         Scenes.Start("GameScene");
+        if (edit != null)
+            edit();
         Commands.Run("wait 0.2");
         Commands.Run("key Return");
     }
@@ -233,8 +235,11 @@ public class ComputerGameTests : IDisposable
     [Fact]
     public void N8_DoorsLeadToNeighboursAndSwapWhoIsAwake()
     {
-        Play();
+        PatrolEnemy sentry = null;
+        Play(() => (sentry = GameObject.Find("Sentry").GetComponent<PatrolEnemy>()).PatrolWaypoints.Clear());
         NestedRoom start = Game.currentRoom;
+        WalkTo("Start Room", 6, 0);
+        Assert.True(ShootAt(() => sentry.transform, () => sentry.state == PatrolEnemy.EnemyStates.Chase, 3));
         Assert.True(start.right.GetComponent<BoxCollider2D>().isTrigger && start.top.GetComponent<BoxCollider2D>().isTrigger);
         Assert.False(start.left.GetComponent<BoxCollider2D>().isTrigger || start.bottom.GetComponent<BoxCollider2D>().isTrigger);
         Commands.Run("axis Horizontal 1");
@@ -246,6 +251,7 @@ public class ComputerGameTests : IDisposable
         Commands.Run("axis Horizontal -1");
         Assert.True(Until(() => Game.currentRoom == start, 2));
         Assert.True(Guard.GetComponent<Rigidbody2D>().isKinematic);
+        Assert.Equal(PatrolEnemy.EnemyStates.Idle, sentry.state);
     }
 
     [Fact]

@@ -17,7 +17,7 @@ public class NestedDialogue : Singleton<NestedDialogue>
     public Text Dialogue;
     public Image Portrait;
 
-    Dictionary<string, Sprite[]> CharacterPortaits = new Dictionary<string, Sprite[]> ();
+    Dictionary<string, Sprite[]> CharacterPortraits = new Dictionary<string, Sprite[]> ();
 
     public List <ImageDict> CharacterImages;
 
@@ -41,7 +41,7 @@ public class NestedDialogue : Singleton<NestedDialogue>
         {
             // A duplicate name throws here; each portrait entry holds two sprites for the portrait
             // animation.
-            CharacterPortaits.Add (i.name, new Sprite [2] { i.img, i.img2});
+            CharacterPortraits.Add (i.name, new Sprite [2] { i.img, i.img2});
         }
     }
 
@@ -101,8 +101,8 @@ public class NestedDialogue : Singleton<NestedDialogue>
             Speaker.text = Speaker.text.Replace ('*', ' ');
             try
             {
-                Portrait.sprite = CharacterPortaits [DialogueList [DialogueIndex].Trim ().TrimEnd (':')] [0];
-                Portrait.GetComponent <PortraitAnimation> ().images = CharacterPortaits [DialogueList [DialogueIndex].Trim ().TrimEnd (':')];
+                Portrait.sprite = CharacterPortraits [DialogueList [DialogueIndex].Trim ().TrimEnd (':')] [0];
+                Portrait.GetComponent <PortraitAnimation> ().images = CharacterPortraits [DialogueList [DialogueIndex].Trim ().TrimEnd (':')];
             }
             catch (System.Exception)
             {

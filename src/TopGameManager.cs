@@ -126,7 +126,7 @@ public class TopGameManager : KBehavior
 
 		// Subscribed before the intro runs so each wait on WaitingForComputerEvent can be released
 		// by the character reaching the computer.
-		VinnyController.OnComputer += GotToComptuer;
+		VinnyController.OnComputer += GotToComputer;
         GameCover.SetActive(true);
         if (!DebugMode)
         {
@@ -140,7 +140,7 @@ public class TopGameManager : KBehavior
 
     void OnDestroy()
     {
-        VinnyController.OnComputer -= GotToComptuer;
+        VinnyController.OnComputer -= GotToComputer;
     }
 	
 	// Update is called once per frame
@@ -160,7 +160,7 @@ public class TopGameManager : KBehavior
 		HouseCover.SetActive(false);
 	}
 
-	void GotToComptuer()
+	void GotToComputer()
 	{
 		Print("got to computer");
 		WaitingForComputerEvent = false;
@@ -183,7 +183,7 @@ public class TopGameManager : KBehavior
 		yield return new WaitForSeconds(1);
 
 		VinnyController.Get.HitRoom(HouseController.Get.Computer);
-		// Set after HitRoom is issued; the loop below blocks until GotToComptuer clears it.
+		// Set after HitRoom is issued; the loop below blocks until GotToComputer clears it.
 		WaitingForComputerEvent = true;
         yield return new WaitForSeconds(0.70f);
         HouseController.Get.Foreground.SetActive(false);

@@ -10,7 +10,6 @@ public class ApocalypseCrisis : Crisis
 
     public override IEnumerator Fix()
     {
-        var time = _timeToFinish;
         _rend.enabled = false;
 
         VinnyController.Get.CurrState = VinnyState.Off;

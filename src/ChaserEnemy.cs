@@ -102,17 +102,16 @@ public class ChaserEnemy : MonoBehaviour
             int closestIndex = closestWalls.ToList ().IndexOf (Mathf.Min (closestWalls));
             Vector2 shortest = directions[closestIndex];
             int secondClosestIndex = closestWalls.ToList ().LastIndexOf (Mathf.Min (closestWalls));
-            Vector2 secondShortest = directions[secondClosestIndex];
             // Compares the direction scaled by the wall distance with the world position, not with
             // the chaser's own offset.
             if (Vector2.Distance (shortest * closestWalls [closestIndex], transform.position) < 0.3f)
             {
-                moveDir = (Vector2)(results [secondClosestIndex].point - (Vector2)transform.position).normalized;
+                moveDir = (results [secondClosestIndex].point - (Vector2)transform.position).normalized;
                 Debug.DrawLine (transform.position, results [secondClosestIndex].point, Color.red);
             }
             else
             {
-                moveDir = (Vector2)(results [closestIndex].point - (Vector2)transform.position).normalized;
+                moveDir = (results [closestIndex].point - (Vector2)transform.position).normalized;
                 Debug.DrawLine (transform.position, results [closestIndex].point, Color.red);
             }
         }

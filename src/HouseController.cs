@@ -65,8 +65,7 @@ public class HouseController : KBehavior
     /// </summary>
     private void StartRandomCrisis()
     {
-        Crisis chosen;
-        chosen = Crises[Random.Range(0, Crises.Count)]; ;
+        Crisis chosen = Crises[Random.Range(0, Crises.Count)];
         var tryCount = 0;
 
         while (chosen.Room.CurrentCrisis != null)

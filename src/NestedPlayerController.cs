@@ -136,7 +136,7 @@ public class NestedPlayerController : MonoBehaviour
             // the bullet spawns one unit plus the jitter from the centre.
             shootDir.x += Random.Range(-bulletSpread, bulletSpread);
             shootDir.y += Random.Range(-bulletSpread, bulletSpread);
-            b.transform.position = (Vector3) ((Vector2) transform.position + shootDir);
+            b.transform.position = (Vector2) transform.position + shootDir;
             b.GetComponent<NestedBullet>().Shoot(shootDir * shotSpeed, bulletDamage);
             source.PlayOneShot(gunshotSounds[Random.Range(0, gunshotSounds.Count)]);
             Singleton<ScreenShake>.Instance.Shake(shotScreenShakeIntensity, shotScreenShakeTime);

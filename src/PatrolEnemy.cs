@@ -224,10 +224,8 @@ public class PatrolEnemy : MonoBehaviour
 
         if (rig)
         {
-            {
-                // Made kinematic so collisions cannot push a frozen guard.
-                rig.isKinematic = true;
-            }
+            // Made kinematic so collisions cannot push a frozen guard.
+            rig.isKinematic = true;
         }
 
     }

@@ -154,13 +154,12 @@ public class VinnyController : KBehavior {
         // Clicks are ignored while fixing a crisis or during the apocalypse sequence, so a repath
         // cannot interrupt either.
         if (!fixingApoc && Input.GetMouseButtonDown(0) && !_fixingCrisis) {
-            RaycastHit _raycastHit;
-            Ray _ray;
-            _ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+            RaycastHit raycastHit;
+            Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
-            if (Physics.Raycast(_ray, out _raycastHit, 100.0f)) {
-                if (_raycastHit.collider.tag == "Room") {
-                    Room newRoom = _raycastHit.collider.GetComponent<Room>();
+            if (Physics.Raycast(ray, out raycastHit, 100.0f)) {
+                if (raycastHit.collider.tag == "Room") {
+                    Room newRoom = raycastHit.collider.GetComponent<Room>();
 
                     if (newRoom.CurrentCrisis != null || newRoom.RoomName == "Computer") {
                         // An apocalypse crisis takes over all control. The return skips HitRoom
@@ -182,7 +181,7 @@ public class VinnyController : KBehavior {
                             StartCoroutine(UIController.Get.ShowNoComputer());
                             return;
                         }
-                        HitRoom(_raycastHit.collider.GetComponent<Room>());
+                        HitRoom(newRoom);
                     }
                 }
             }
